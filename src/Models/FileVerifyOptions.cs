@@ -1,0 +1,7 @@
+namespace Jalrano.FileUpload.Models
+{
+    public class FileVerifyOptions
+    {
+        public object MyProperty { get; set; }
+    }
+}

@@ -1,0 +1,68 @@
+using Jalrano.FileUpload.Common;
+using Jalrano.FileUpload.Models;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace Jalrano.FileUpload.Service
+{
+    public class IOStorageService : IStorageService
+    {
+        public string SaveHand(FileView file)
+        {
+            try
+            {
+                DateTime nowTime = DateTime.Now;
+                string path = AppDomain.CurrentDomain.BaseDirectory;
+                string toFilepath = "";
+                string env = System.Environment.GetEnvironmentVariable("ASPNETCORE_ENVIRONMENT");
+                if (env == null) { env = ""; }
+                string rootPath = "";
+                if (env.Equals("Development", StringComparison.OrdinalIgnoreCase))
+                {
+                    rootPath = Directory.GetCurrentDirectory();
+                }
+                else
+                {
+                    rootPath = AppContext.BaseDirectory;
+                }
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
+                {
+                    toFilepath = Path.Combine(rootPath, string.Format("wwwroot/uploadimage/{0:yyyyMM}", nowTime));
+
+                }
+                else if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+                {
+                    toFilepath = Path.Combine(rootPath, string.Format("wwwroot/uploadimage/{0:yyyyMM}", nowTime));
+
+                }
+                else if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+                {
+                    toFilepath = Path.Combine(rootPath, string.Format("wwwroot\\uploadimage\\{0:yyyyMM}", nowTime));
+
+                }
+
+                var fileType = file.FileType;
+                var fileName = file.Name;
+                if (!Directory.Exists(toFilepath)) { Directory.CreateDirectory(toFilepath); }
+                //文件名称
+                Random r = new Random((int)nowTime.Ticks);
+                string newFileName = nowTime.ToString("yyyyMMddHHmmssff") + r.Next(0, 3) + fileType;
+                //保存文件到webapi
+                string filePath = Path.Combine(toFilepath, newFileName);
+                using (FileStream fileStream = File.Create(filePath))
+                {
+                    var stream = FileHand.BytesToStream(file.FileByte);
+                    stream.CopyTo(fileStream);
+                    fileStream.Close();
+                }
+                return $@"/uploadimage/{nowTime.ToString("yyyyMM")}/{newFileName}";
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+    }
+}

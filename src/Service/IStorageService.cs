@@ -1,0 +1,9 @@
+using Jalrano.FileUpload.Models;
+
+namespace Jalrano.FileUpload.Service
+{
+    public interface IStorageService
+    {
+        string SaveHand(FileView file);
+    }
+}
