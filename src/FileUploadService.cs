@@ -43,7 +43,7 @@ namespace Jalrano.FileUpload
             fileview.FileByte = FileHand.StreamToBytes(memoryStream);
             fileview.Length = fileview.FileByte.Length;
             fileview.MD5 = MD5Hash.MD5Stream(memoryStream);
-            fileview.FileType = name.Split('/')[1];
+            fileview.FileType = "." + name.Split('/')[1];
             fileview.Name = NewFileName;
             res.Data = fileview;
 

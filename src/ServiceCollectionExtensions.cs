@@ -26,7 +26,7 @@ namespace Jalrano.FileUpload
                     services.AddScoped<IStorageService, IOStorageService>();
                     services.Configure<HardDiskOption>(m =>
                     {
-                        m = uploadOption.HardDisk;
+                        m.RootPath = uploadOption.HardDisk?.RootPath;
                     });
                 }
                 else

@@ -90,8 +90,41 @@ namespace Jalrano.FileUpload.Tests
             Assert.Equal(1, result.MsgCode);
             Assert.Equal(Content, result.Data.FileByte);
             Assert.Equal(Md5, result.Data.MD5);
+            Assert.Equal(".png", result.Data.FileType);
+            try
+            {
+                upload.Save(result.Data);
+                Assert.EndsWith(".png", result.Data.PathUrl);
+                Assert.True(File.Exists(DiskRoot + result.Data.PathUrl));
+            }
+            finally
+            {
+                Directory.Delete(DiskRoot, true);
+            }
 
             Assert.Throws<ArgumentOutOfRangeException>(() => upload.VerifyFile(Convert.ToBase64String(Content)));
+        }
+
+        [Fact]
+        public void DiskRootPathSettingChoosesWhereFilesAreStored()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var upload = Upload(new()
+            {
+                ["UploadOption:UploadOptionType"] = "HardDisk",
+                ["UploadOption:HardDisk:RootPath"] = root,
+                ["UploadOption:FileLimit:LimitSize"] = "2",
+            });
+            try
+            {
+                var file = upload.VerifyFile(Form("photo.png")).Data;
+                upload.Save(file);
+                Assert.Equal(Content, File.ReadAllBytes(Path.Combine(root, "wwwroot") + file.PathUrl));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using Jalrano.FileUpload.Common;
 using Jalrano.FileUpload.Models;
+using Microsoft.Extensions.Options;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,12 @@ namespace Jalrano.FileUpload.Service
 {
     public class IOStorageService : IStorageService
     {
+        private readonly HardDiskOption hardDiskOption;
+        public IOStorageService(IOptions<HardDiskOption> options)
+        {
+            hardDiskOption = options.Value;
+        }
+
         public string SaveHand(FileView file)
         {
             try
@@ -26,6 +33,10 @@ namespace Jalrano.FileUpload.Service
                 else
                 {
                     rootPath = AppContext.BaseDirectory;
+                }
+                if (!string.IsNullOrEmpty(hardDiskOption.RootPath))
+                {
+                    rootPath = hardDiskOption.RootPath;
                 }
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                 {
