@@ -66,9 +66,11 @@ namespace Jalrano.FileUpload
             }
             res.MsgCode = 1;
             var fileview = new FileView();
-            fileview.FileByte = FileHand.StreamToBytes(file.OpenReadStream());
+            using var byteStream = file.OpenReadStream();
+            fileview.FileByte = FileHand.StreamToBytes(byteStream);
             fileview.Length = fileview.FileByte.Length;
-            fileview.MD5 = MD5Hash.MD5Stream(file.OpenReadStream());
+            using var md5Stream = file.OpenReadStream();
+            fileview.MD5 = MD5Hash.MD5Stream(md5Stream);
             fileview.FileType = fileType;
             fileview.Name = fileName;
             res.Data = fileview;

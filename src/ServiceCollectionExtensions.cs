@@ -44,12 +44,12 @@ namespace Jalrano.FileUpload
                 }
                 services.Configure<FileLimitOption>(m =>
                 {
-                    m.LimitSize = uploadOption.fileLimit.LimitSize;
+                    m.LimitSize = uploadOption.fileLimit?.LimitSize ?? 2;
                 });
             }
             services.Configure<UploadOption>(m =>
             {
-                m = uploadOption;
+                Configuration.GetSection("UploadOption").Bind(m);
             });
             return services;
         }

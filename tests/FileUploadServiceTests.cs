@@ -69,6 +69,16 @@ namespace Jalrano.FileUpload.Tests
                 Assert.Equal(1, upload.Save(file));
                 Assert.StartsWith($"/uploadimage/{DateTime.Now:yyyyMM}/", file.PathUrl);
                 Assert.Equal(Content, File.ReadAllBytes(DiskRoot + file.PathUrl));
+
+                var paths = new HashSet<string>();
+                for (int i = 0; i < 10; i++)
+                {
+                    var again = upload.VerifyFile(Form("photo.png")).Data;
+                    upload.Save(again);
+                    paths.Add(again.PathUrl);
+                }
+                Assert.Equal(10, paths.Count);
+                Assert.Equal(0, upload.Save(upload.VerifyFile(Form("page.html")).Data));
             }
             finally
             {
@@ -113,7 +123,6 @@ namespace Jalrano.FileUpload.Tests
             {
                 ["UploadOption:UploadOptionType"] = "HardDisk",
                 ["UploadOption:HardDisk:RootPath"] = root,
-                ["UploadOption:FileLimit:LimitSize"] = "2",
             });
             try
             {
@@ -145,12 +154,15 @@ namespace Jalrano.FileUpload.Tests
                 var upload = Upload(settings);
                 var file = upload.VerifyFile(Form("photo.png")).Data;
                 Assert.Equal(1, upload.Save(file));
-                Assert.Equal("https://cdn.test/images/photo.png", file.PathUrl);
-                Assert.Equal(Content, File.ReadAllBytes(Path.Combine(endpoint, "bucket", "images", "photo.png")));
+                Assert.Matches("^https://cdn.test/images/photo_[0-9a-f]{32}\\.png$", file.PathUrl);
+                var first = file.PathUrl.Substring("https://cdn.test/".Length);
+                Assert.Equal(Content, File.ReadAllBytes(Path.Combine(endpoint, "bucket", first)));
 
                 settings.Remove("UploadOption:AliOss:Domain");
                 Upload(settings).Save(file);
-                Assert.Equal("images/photo.png", file.PathUrl);
+                Assert.StartsWith("images/photo_", file.PathUrl);
+                Assert.NotEqual(first, file.PathUrl);
+                Assert.True(File.Exists(Path.Combine(endpoint, "bucket", first)));
             }
             finally
             {

@@ -2,6 +2,7 @@ using Aliyun.OSS;
 using Jalrano.FileUpload.Models;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using System;
 using System.IO;
 
 namespace Jalrano.FileUpload.Service
@@ -27,10 +28,10 @@ namespace Jalrano.FileUpload.Service
             var path = string.Empty;
             if (!string.IsNullOrEmpty(aliOssoptions.RootPath))
             {
-                path =Path.Combine(aliOssoptions.RootPath, file.Name);
+                path =Path.Combine(aliOssoptions.RootPath, file.Name).Replace(Path.DirectorySeparatorChar, '/');
             }
             else { path = file.Name; }
-            path = path + file.FileType;
+            path = path + "_" + Guid.NewGuid().ToString("N") + file.FileType;
             client.PutObject(accessId, path, byte2stream(file.FileByte));
             if (string.IsNullOrEmpty(imgDomain))
             {

@@ -4,12 +4,14 @@ using Microsoft.Extensions.Options;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace Jalrano.FileUpload.Service
 {
     public class IOStorageService : IStorageService
     {
+        private static readonly string[] imageTypes = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" };
         private readonly HardDiskOption hardDiskOption;
         public IOStorageService(IOptions<HardDiskOption> options)
         {
@@ -56,10 +58,10 @@ namespace Jalrano.FileUpload.Service
 
                 var fileType = file.FileType;
                 var fileName = file.Name;
+                if (!imageTypes.Contains(fileType, StringComparer.OrdinalIgnoreCase)) { return ""; }
                 if (!Directory.Exists(toFilepath)) { Directory.CreateDirectory(toFilepath); }
                 //文件名称
-                Random r = new Random((int)nowTime.Ticks);
-                string newFileName = nowTime.ToString("yyyyMMddHHmmssff") + r.Next(0, 3) + fileType;
+                string newFileName = nowTime.ToString("yyyyMMddHHmmssff") + Guid.NewGuid().ToString("N") + fileType;
                 //保存文件到webapi
                 string filePath = Path.Combine(toFilepath, newFileName);
                 using (FileStream fileStream = File.Create(filePath))
