@@ -36,7 +36,7 @@ namespace Jalrano.FileUpload
             {
                 throw new ArgumentOutOfRangeException("is not base64");
             }
-            string NewFileName = Guid.NewGuid().ToString("N");
+            string newFileName = Guid.NewGuid().ToString("N");
             MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(strbase64));
             res.MsgCode = 1;
             var fileview = new FileView();
@@ -44,17 +44,16 @@ namespace Jalrano.FileUpload
             fileview.Length = fileview.FileByte.Length;
             fileview.MD5 = MD5Hash.MD5Stream(memoryStream);
             fileview.FileType = "." + name.Split('/')[1];
-            fileview.Name = NewFileName;
+            fileview.Name = newFileName;
             res.Data = fileview;
 
             return res;
         }
 
-        public FileResult VerifyFile(IFormFile _IFormFile)
+        public FileResult VerifyFile(IFormFile file)
         {
             var res = FileResult.Current;
 
-            var file = _IFormFile;
             var fileType = Path.GetExtension(file.FileName);
             var fileName = Path.GetFileNameWithoutExtension(file.FileName);
             int fileLengthLimit = fileLimitOption.LimitSize * 1024 * 1024;

@@ -17,10 +17,9 @@ namespace Jalrano.FileUpload
         }
         private readonly Logger log = LogManager.GetCurrentClassLogger();
 
-        public FileResult VerifyFile(IFormFile _IFormFile)
+        public FileResult VerifyFile(IFormFile file)
         {
             var r = FileResult.Current;
-            IFormFile file = _IFormFile;
             // The extension keeps its leading dot and is empty when the name has none.
             string ext = Path.GetExtension(file.FileName);
             string name = Path.GetFileNameWithoutExtension(file.FileName);
@@ -42,8 +41,8 @@ namespace Jalrano.FileUpload
             r.Data = fileView;
             try
             {
-                string Url = storage.SaveHand(fileView);
-                fileView.PathUrl = Url;
+                string url = storage.SaveHand(fileView);
+                fileView.PathUrl = url;
                 r.Data = fileView;
                 return r;
             }
@@ -57,12 +56,12 @@ namespace Jalrano.FileUpload
 
         public int Save(FileView file)
         {
-         string Url=   storage.SaveHand(file);
+         string url=   storage.SaveHand(file);
             // An empty or null location leaves PathUrl unchanged and reports 0; otherwise it
             // reports 1.
-            if (!String.IsNullOrEmpty(Url))
+            if (!String.IsNullOrEmpty(url))
             {
-                file.PathUrl = Url;
+                file.PathUrl = url;
                 return 1;
             }
             return 0;
