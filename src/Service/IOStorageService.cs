@@ -23,7 +23,6 @@ namespace Jalrano.FileUpload.Service
             try
             {
                 DateTime nowTime = DateTime.Now;
-                string path = AppDomain.CurrentDomain.BaseDirectory;
                 string toFilepath = "";
                 string env = System.Environment.GetEnvironmentVariable("ASPNETCORE_ENVIRONMENT");
                 if (env == null) { env = ""; }
@@ -57,7 +56,6 @@ namespace Jalrano.FileUpload.Service
                 }
 
                 var fileType = file.FileType;
-                var fileName = file.Name;
                 if (!imageTypes.Contains(fileType, StringComparer.OrdinalIgnoreCase)) { return ""; }
                 if (!Directory.Exists(toFilepath)) { Directory.CreateDirectory(toFilepath); }
                 //文件名称
