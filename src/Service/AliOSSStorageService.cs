@@ -19,7 +19,7 @@ namespace Jalrano.FileUpload.Service
 
         public string SaveHand(FileView file)
         {
-            string accessId = aliOssoptions.Bucket;
+            string bucketName = aliOssoptions.Bucket;
             string endpoint = aliOssoptions.Endpoint;
             string accessKey = aliOssoptions.AccessKey;
             string accessKeySecret = aliOssoptions.AccessSecret;
@@ -32,7 +32,7 @@ namespace Jalrano.FileUpload.Service
             }
             else { path = file.Name; }
             path = path + "_" + Guid.NewGuid().ToString("N") + file.FileType;
-            client.PutObject(accessId, path, byte2stream(file.FileByte));
+            client.PutObject(bucketName, path, byte2stream(file.FileByte));
             if (string.IsNullOrEmpty(imgDomain))
             {
                 return path;
